@@ -1,29 +1,17 @@
-using System.Configuration;
 using System.Windows.Forms;
-using InstallerStub;
 using MySql.Data.MySqlClient;
 using Xunit;
 
 namespace Brivevia.Tests;
 
 /// <summary>
-/// The MariaDB that scripts/db.sh starts, with the connection strings written into this test
-/// host's config as the installer writes them into the program's.
+/// The MariaDB that scripts/db.sh starts. scripts/test.sh writes the connection strings into this
+/// test host's config before the run, as the installer writes them into the program's.
 /// </summary>
 public sealed class Database
 {
     private static readonly string Port = Environment.GetEnvironmentVariable("BRIVEVIA_DB_PORT") ?? "3307";
     public const string Main = "brivevia", Kid = "brivevia_kid";
-
-    public Database()
-    {
-        ConnectionStringWriter.Write(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile,
-            ProgramConnection(Main), ProgramConnection(Kid));
-        ConfigurationManager.RefreshSection("connectionStrings");
-    }
-
-    private static string ProgramConnection(string database) =>
-        $"Server=127.0.0.1;Port={Port};Database={database};Uid=brivevia;Pwd=brivevia";
 
     public void Execute(string database, string sql)
     {
