@@ -1,7 +1,9 @@
 #!/usr/bin/env bash
 # Starts MariaDB on 127.0.0.1 (port BRIVEVIA_DB_PORT, 3307 unless set) with its own data folder,
 # .mariadb/ (not tracked), unless it already runs there; then makes the main and the kid database
-# from 002_Brivevia/db/schema.sql, with the user that the program connects as.
+# from 002_Brivevia/db/schema.sql, with the user that the program connects as. Given a config file,
+# it then writes the program's connection strings into it with the installer stand-in
+# (stubs/InstallerStub, built beforehand).
 set -euo pipefail
 cd "$(dirname "$0")/.."
 DATA="$PWD/.mariadb"
@@ -29,3 +31,9 @@ SQL
 for db in brivevia brivevia_kid; do
     mariadb -S "$SOCK" -u root "$db" <002_Brivevia/db/schema.sql
 done
+
+if [ $# -gt 0 ]; then
+    mono stubs/InstallerStub/bin/Debug/net48/InstallerStub.exe "$1" \
+        "Server=127.0.0.1;Port=$PORT;Database=brivevia;Uid=brivevia;Pwd=brivevia" \
+        "Server=127.0.0.1;Port=$PORT;Database=brivevia_kid;Uid=brivevia;Pwd=brivevia"
+fi
