@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.Reflection;
 using System.Windows.Forms;
 using Brivevia.Forms;
 using Xunit;
@@ -35,6 +36,19 @@ public class FormTests
 
         Assert.True(Ui.PumpUntil(() => splash.IsDisposed, 5000));
         Assert.True(DateTime.UtcNow - loaded >= TimeSpan.FromMilliseconds(900));
+    }
+
+    [Fact]
+    public void CloseSplash_fades_out_when_under_a_millisecond_of_the_minimum_time_is_left()
+    {
+        var splash = new ProgressbarForm();
+        splash.Show();
+        FieldInfo shownAt = typeof(ProgressbarForm).GetField("_shownAt", BindingFlags.NonPublic | BindingFlags.Instance)!;
+        // As if Load had been 899.1 ms ago: 0.9 ms of the 900 ms are left.
+        shownAt.SetValue(splash, DateTime.UtcNow - TimeSpan.FromMilliseconds(899.1));
+        splash.CloseSplash();
+
+        Assert.True(Ui.PumpUntil(() => splash.IsDisposed, 5000));
     }
 
     [Theory]

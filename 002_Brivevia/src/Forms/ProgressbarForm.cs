@@ -157,9 +157,9 @@ public class ProgressbarForm : Form
         TimeSpan remaining = MinimumOnScreen - visible;
         if (remaining > TimeSpan.Zero)
         {
-            // Holds the rest of the minimum time before fading. For example, a close request 300
-            // ms after Load waits another 600 ms.
-            holdTimer.Interval = (int)remaining.TotalMilliseconds;
+            // Holds the rest of the minimum time before fading, rounded up: the timer refuses 0. For
+            // example, a close request 300 ms after Load waits another 600 ms.
+            holdTimer.Interval = (int)Math.Ceiling(remaining.TotalMilliseconds);
             holdTimer.Start();
             return;
         }
