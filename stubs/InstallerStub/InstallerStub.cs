@@ -39,7 +39,7 @@ public static class ConnectionStringWriter
         config.Save(configFile);
     }
 
-    private static string Encrypt(string text)
+    public static string Encrypt(string text)
     {
         using var aes = Aes.Create();
         aes.Key = KeyManager.GetDecryptedKey();

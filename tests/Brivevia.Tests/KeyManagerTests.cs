@@ -1,6 +1,5 @@
-using System.Security.Cryptography;
-using System.Text;
 using AlneNo;
+using InstallerStub;
 using Xunit;
 
 namespace Brivevia.Tests;
@@ -44,11 +43,7 @@ public class KeyManagerTests
     {
         const string plain = "Server=127.0.0.1;Port=3307;Database=brivevia;Uid=brivevia;Pwd=pässwörd";
         KeyManager.InitializeKeys();
-        using var aes = Aes.Create();
-        aes.Key = KeyManager.GetDecryptedKey();
-        aes.IV = KeyManager.GetDecryptedIV();
-        byte[] bytes = Encoding.UTF8.GetBytes(plain);
-        string cipher = Convert.ToBase64String(aes.CreateEncryptor().TransformFinalBlock(bytes, 0, bytes.Length));
+        string cipher = ConnectionStringWriter.Encrypt(plain);
 
         Assert.Equal(plain, MainWindow.Decrypt(cipher));
     }
