@@ -1,7 +1,7 @@
 #!/usr/bin/env bash
 # Starts MariaDB on 127.0.0.1 (port BRIVEVIA_DB_PORT, 3307 unless set) with its own data folder,
 # .mariadb/ (not tracked), unless it already runs there; then makes the main and the kid database
-# from 002_Brivevia/db/schema.sql, with the user that the program connects as. Given a config file,
+# from Brivevia/db/schema.sql, with the user that the program connects as. Given a config file,
 # it then writes the program's connection strings into it with the installer stand-in
 # (stubs/InstallerStub, built beforehand).
 set -euo pipefail
@@ -29,7 +29,7 @@ GRANT ALL ON brivevia.* TO 'brivevia'@'127.0.0.1';
 GRANT ALL ON brivevia_kid.* TO 'brivevia'@'127.0.0.1';
 SQL
 for db in brivevia brivevia_kid; do
-    mariadb -S "$SOCK" -u root "$db" <002_Brivevia/db/schema.sql
+    mariadb -S "$SOCK" -u root "$db" <Brivevia/db/schema.sql
 done
 
 if [ $# -gt 0 ]; then

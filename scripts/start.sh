@@ -3,7 +3,7 @@
 # connection strings written by the installer stand-in (stubs/InstallerStub), then Brivevia.exe.
 set -euo pipefail
 cd "$(dirname "$0")/.."
-OUT=002_Brivevia/bin/Debug/net48
+OUT=Brivevia/bin/Debug/net48
 
 dotnet build stubs/InstallerStub/InstallerStub.csproj -nologo -v q
 bash scripts/db.sh "$OUT/Brivevia.exe.config"

@@ -3,7 +3,7 @@
  * CreateRoundRectRgn and DeleteObject. Mono's System.Drawing is built on libgdiplus, and its
  * Region.FromHrgn copies a libgdiplus region, so the "region handle" made here is such a region:
  * a rectangle with elliptic corners, as gdi32 makes it. Mapped in for Mono only by the dllmap in
- * 002_Brivevia/App.config; built by 002_Brivevia/Brivevia.csproj with gcc.
+ * Brivevia/App.config; built by Brivevia/Brivevia.csproj with gcc.
  */
 typedef void GpPath;
 typedef void GpRegion;

@@ -1,4 +1,4 @@
--- The tables that serverInfo (src/ServerinfoForDB.cs) reads, typed as its reader converts them.
+-- The tables that serverInfo (ServerinfoForDB.cs) reads, typed as its reader converts them.
 -- The main database and the kid database are both made from this file.
 CREATE TABLE IF NOT EXISTS pb_masterserverlist2024 (
     Row_Num INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
