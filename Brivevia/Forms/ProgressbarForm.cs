@@ -289,7 +289,7 @@ public class ProgressbarForm : Form
         //
         // marqueeStrip
         //
-        marqueeStrip.BackColor = Color.FromArgb(203, 217, 240);
+        marqueeStrip.BackColor = StripTrack;
         marqueeStrip.Dock = DockStyle.Bottom;
         marqueeStrip.Location = new Point(0, 442);
         marqueeStrip.Name = "marqueeStrip";
