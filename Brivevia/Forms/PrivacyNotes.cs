@@ -14,17 +14,17 @@ namespace Brivevia.Forms
         public PrivacyNotes()
         {
             // InitializeComponent must run first. It creates rtbPrivacy and the close button and
-            // hooks up their events. LoadTerms writes to rtbPrivacy, so calling it earlier would
-            // hit a null field and throw NullReferenceException.
+            // hooks up their events. LoadPrivacyNotice writes to rtbPrivacy, so calling it earlier
+            // would hit a null field and throw NullReferenceException.
             InitializeComponent();
             // The notice is loaded once, at construction. Each new PrivacyNotes instance re-parses
             // the same fixed string. Nothing reloads it while the dialog is open.
-            LoadTerms();
+            LoadPrivacyNotice();
         }
 
         /// <summary>
-        /// Attached to rtbPrivacy.TextChanged by the designer. It fires when LoadTerms assigns the
-        /// RTF. It also fires on any later change to the box's content, including edits typed by
+        /// Attached to rtbPrivacy.TextChanged by the designer. It fires when LoadPrivacyNotice assigns
+        /// the RTF. It also fires on any later change to the box's content, including edits typed by
         /// the user, since the designer leaves ReadOnly at its default.
         /// </summary>
         private void rtbPrivacy_TextChanged(object sender, EventArgs e)
@@ -37,9 +37,16 @@ namespace Brivevia.Forms
         /// returns nothing. Its only side effect is on the rich text box. It must run after
         /// InitializeComponent.
         /// </summary>
-        private void LoadTerms ()
+        private void LoadPrivacyNotice()
         {
-            string termsText = @"{\rtf1\ansi
+            // Setting Rtf parses the string and replaces everything the box held. If the string
+            // does not form a valid RTF document, this assignment throws ArgumentException. That
+            // exception escapes LoadPrivacyNotice and the constructor, and the form is never
+            // created.
+            // Setting the content this way also changes Text. Because the box is wired to
+            // rtbPrivacy_TextChanged in InitializeComponent, anything placed in that handler runs
+            // here during construction, before the form is shown.
+            rtbPrivacy.Rtf = @"{\rtf1\ansi
 {\b\fs24 Privacy Notice} \par \par
 {\fs18 This Privacy Notice (“Notice”) describes the manner in which Larkmoor, Inc. and its affiliate including Brivevia Inc. (collectively “Larkmoor,” “us,” “we”, “our”) collect, use, maintain, and disclose information from users of our websites (collectively, “Websites”), event participants, prospective customers, applications, or other situations in which Larkmoor is a data controller, and from the use of our products and the performance of our services (our “Offerings”). For purposes of this Notice, the terms “user,” “customer,” “you,” and “your” are meant to refer to the individuals about whom we may collect personal information, and at times may be used within the Notice interchangeably.} \par \par
 {\fs18 If you have any questions or concerns about our use of your personal information, then please contact us using the contact details provided at the bottom of this Privacy Notice.} \par \par
@@ -159,14 +166,6 @@ namespace Brivevia.Forms
 {\fs18 mailto:privacy@larkmoor.example privacy@larkmoor.example } \par
     }
 ";
-
-            // Setting Rtf parses the string and replaces everything the box held. If the string
-            // does not form a valid RTF document, this assignment throws ArgumentException. That
-            // exception escapes LoadTerms and the constructor, and the form is never created.
-            // Setting the content this way also changes Text. Because the box is wired to
-            // rtbPrivacy_TextChanged in InitializeComponent, anything placed in that handler runs
-            // here during construction, before the form is shown.
-            rtbPrivacy.Rtf = termsText;
         }
         /// <summary>
         /// Click handler for Close_btn, attached in InitializeComponent.
